@@ -7,7 +7,6 @@ using EvtaDor.AppUtils;
 using EvtaDor.Controls;
 using EvtaDor.Others;
 using EvtaDor.Resources;
-using EvtaDor.ZMsgBox;
 
 namespace GamesCube;
 

@@ -10,7 +10,8 @@ using Utils;
 using static AppThis.Global.GlobalCommun;
 using static EvtaDor.AppUtils.AppDataConsts;
 using static EvtaDor.AppUtils.GuiDataConsts;
-using static EvtaDor.AppUtils.SubAppDataConsts;
+using Tasks = AppThis.Tasks;
+using Global = AppThis.Global;
 
 namespace GamesCube;
 

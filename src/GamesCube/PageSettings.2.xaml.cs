@@ -370,7 +370,7 @@ namespace GamesCube
             Grid.SetColumn(bDataDir, 5);
             bDataDir.Text = "Adresář";
             bDataDir.Margin = new Thickness(2d);
-            bDataDir.ClassId = "ShowDir";
+            bDataDir.ClassId = "Location";
             bDataDir.Clicked += DataActionOnClicked;
             gDataAction.Children.Add(bDataDir);
             fDataAction.Content = gDataAction;
@@ -410,7 +410,7 @@ namespace GamesCube
             lvUrls.Margin = new Thickness(5d, 5d, 10d, 5d);
             lvUrls.HorizontalOptions = LayoutOptions.FillAndExpand;
             lvUrls.SetBinding(ListView.ItemsSourceProperty, new Binding("AppDataUrls.Urls"));
-            lvUrls.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            lvUrls.ItemTemplate = new DataTemplate(new gr { root = this }.LoadDataTemplate);
             slLvUrlsStackContainer.Children.Add(lvUrls);
             frameUrls.Content = slLvUrlsStackContainer;
             slDataBlocks.Children.Add(frameUrls);

@@ -1,4 +1,3 @@
-using XConstsXaml;
 
 namespace GamesCube;
 public partial class PageSettings : ContentPage
@@ -178,13 +177,13 @@ public partial class PageSettings : ContentPage
 	private async void DataActionOnClicked (object sender, EventArgs e)
 	{
 		// The button's ClassId must be an EnAction name, otherwise Enum.Parse throws.
-		var action = Enum.Parse<GamesCube.Utils.UtilsFilesWork.EnAction> (((Button)sender).ClassId);
+		var action = Enum.Parse<Utils.UtilsFilesWork.EnAction> (((Button)sender).ClassId);
 		// Only enabled URLs are passed, and only for Download. The language filter is applied only
 		// when AppLangOnlyData is set.
-		await GamesCube.Utils.UtilsFilesWork.Main (action, null,
-			action == GamesCube.Utils.UtilsFilesWork.EnAction.Download ? AppThis.Global.GlobalSetup.Data.AppDataUrls.Urls.Where (item => item.Enable).ToArray () : null,
+		await Utils.UtilsFilesWork.Main (action, null,
+			action == Utils.UtilsFilesWork.EnAction.Download ? AppThis.Global.GlobalSetup.Data.AppDataUrls.Urls.Where (item => item.Enable).ToArray () : null,
 			Path.Combine ("gamescube", "tasks", "VERX"), Path.Combine (AppThis.Global.GlobalStatic.dirAppDataBase, "tasks"),
-			GamesCube.Utils.UtilsFilesWork.EnSelectType.Many, !AppThis.Global.GlobalSetup.Data.AppLangOnlyData ? null: AppThis.Global.GlobalSetup.Data.AppLang.ToString (),
+			Utils.UtilsFilesWork.EnSelectType.Many, !AppThis.Global.GlobalSetup.Data.AppLangOnlyData ? null: AppThis.Global.GlobalSetup.Data.AppLang.ToString (),
 		AppThis.Global.GlobalConsts.defaultFiles, null);
 	}
 

@@ -1,5 +1,4 @@
 using EvtaDor.Controls;
-using EvtaDor.Graphics;
 using System.IO;
 using EvtaDor;
 using System;

@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using GlobalConsts;
+using static AppThis.Global.GlobalConsts;
 using Microsoft.Maui.Graphics.Text;
 using Microsoft.Maui.Storage;
 using EvtaDor.Commun;

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using GlobalConsts;
+using static AppThis.Global.GlobalConsts;
 using EvtaDor.Commun;
 using EvtaDor.Others;
 using EvtaDor.Setup;

@@ -3,7 +3,6 @@ using GamesCube;
 using System.Collections.Immutable;
 using Utils;
 using EvtaDor.AppUtils;
-using EvtaDor.AppUtils.AppScreen;
 using EvtaDor.Attributes;
 using EvtaDor.Others;
 

@@ -2,7 +2,6 @@ using AppThis.Global;
 using GamesCube;
 using System;
 using System.Linq;
-using EvtaDor.AppUtils.AppScreen.AppPagesUtils;
 
 namespace AppThis.Tasks
 {

@@ -2,7 +2,6 @@ using Windows.Storage.Streams;
 using Windows.Networking.Sockets;
 using Windows.Devices.Bluetooth.Rfcomm;
 using Windows.Devices.Bluetooth.Advertisement;
-using Windows.Devices.Bluetooth.Sdp;
 using Windows.Devices.Bluetooth;
 using Windows.Devices.Enumeration;
 using Windows.Devices.Bluetooth.GenericAttributeProfile;

@@ -38,6 +38,7 @@ namespace EvtaDor.Commun.BlueToothLe
             None = 0,
             Notify = 1,
             Indicate = 2,
+            WriteWithoutResponse = Notify | 4,
         }
 
         public EnType type;

@@ -365,7 +365,7 @@ internal class BlueToothLeWin
         {
             if(service.bleService != null)
             {
-                service.bleService.Dispose();
+                ((GattDeviceService)service.bleService).Dispose();
                 service.bleService = null;
             }
         }
@@ -418,7 +418,7 @@ internal class BlueToothLeWin
 
             try
             {
-                var resultWrite = await charExt.bleChar.WriteValueAsync(data.AsBuffer());
+                var resultWrite = await ((GattCharacteristic)charExt.bleChar).WriteValueAsync(data.AsBuffer());
 
                 return resultWrite == GattCommunicationStatus.Success;
             }
@@ -453,7 +453,7 @@ internal class BlueToothLeWin
             }
 
             // The read uses Uncached, so the value comes from the device, not the system cache.
-            var readResult = await charExt.bleChar.ReadValueAsync(Windows.Devices.Bluetooth.BluetoothCacheMode.Uncached);
+            var readResult = await ((GattCharacteristic)charExt.bleChar).ReadValueAsync(Windows.Devices.Bluetooth.BluetoothCacheMode.Uncached);
 
             var data = readResult.Value.ToArray();
             // An empty value is returned as null, the same as when nothing is found.
