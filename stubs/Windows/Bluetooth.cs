@@ -53,7 +53,8 @@ namespace Windows.Devices.Bluetooth
         private BluetoothLEDevice(Stubs.SimulatedCube.GattLink link)
         {
             this.link = link;
-            link.Lost += () => SetStatus(BluetoothConnectionStatus.Disconnected);
+            // As on Windows, the status change arrives later on another thread.
+            link.Lost += () => Task.Run(() => SetStatus(BluetoothConnectionStatus.Disconnected));
         }
 
         public BluetoothConnectionStatus ConnectionStatus { get; private set; } = BluetoothConnectionStatus.Disconnected;
