@@ -25,7 +25,6 @@ namespace Stubs
 
         private static readonly BlockingCollection<(SendOrPostCallback callback, object state)> queue = new();
         private static Thread uiThread;
-        private static readonly object printLock = new();
         private static AlertArguments pendingAlert;
 
         /// <summary>Everything printed: speech, alerts, toasts, opened addresses.</summary>
@@ -36,7 +35,7 @@ namespace Stubs
 
         public static void Print(string text)
         {
-            lock (printLock)
+            lock (Printed)
             {
                 Printed.Add(text);
                 Console.WriteLine(text);
@@ -306,7 +305,7 @@ namespace Stubs
 
             public Task SpeakAsync(string text, SpeechOptions options = null, CancellationToken cancelToken = default)
             {
-                lock (printLock) Spoken.Add(text);
+                lock (Printed) Spoken.Add(text);
                 Print("[speech] " + text);
                 return Task.CompletedTask;
             }

@@ -54,7 +54,7 @@ namespace Windows.Devices.Bluetooth
         {
             this.link = link;
             // As on Windows, the status change arrives later on another thread.
-            link.Lost += () => Task.Run(() => SetStatus(BluetoothConnectionStatus.Disconnected));
+            link.Lost += () => Task.Delay(200).ContinueWith(_ => SetStatus(BluetoothConnectionStatus.Disconnected));
         }
 
         public BluetoothConnectionStatus ConnectionStatus { get; private set; } = BluetoothConnectionStatus.Disconnected;
