@@ -22,6 +22,7 @@ internal static class TestApp
         AppDataConsts.AppInitState = AppDataConsts.EnAppInitState.Start;
         GlobalSetup.Data = new GlobalSetupData();
         Utils.UtilsTaskIntro.Clear();
+        AppThis.Tasks.GameTasks.tileTarget = null;
         SimulatedCube.SetFace("TOP");
         lock (MauiHost.Printed) { MauiHost.Printed.Clear(); MauiHost.Spoken.Clear(); }
         DataDir = dataDir ?? NewDataDir();
@@ -29,10 +30,14 @@ internal static class TestApp
         MauiHost.Settle();
     }
 
-    /// <summary>A start on a fresh data folder with the default games copied in.</summary>
-    public static void StartWithGames()
+    /// <summary>
+    /// A start on a fresh data folder with the default games copied in; settings are changed
+    /// before the main screen connects its communication.
+    /// </summary>
+    public static void StartWithGames(Action<GlobalSetupData> settings = null)
     {
         Start();
+        settings?.Invoke(GlobalSetup.Data);
         Tap("Intro");
         Answer(true);
     }
@@ -69,6 +74,16 @@ internal static class TestApp
         Assert.True(WaitFor(() => MauiHost.PendingAlert != null), "no alert waits for an answer");
         MauiHost.AnswerAlert(yes);
         MauiHost.Settle();
+    }
+
+    /// <summary>Settings for a game with the simulated cube: one round.</summary>
+    public static void Cube(GlobalSetupData data, EvtaDor.Commun.CommunMain.EnCmnType cmn, GlobalConsts.EnCmnProtType prot)
+    {
+        data.ExtDevCmn = cmn;
+        data.ExtDevProt = prot;
+        data.ExtDevNameSel = SimulatedCube.Device.Name;
+        data.ExtDevAdrSel = SimulatedCube.Device.BleAddressText;
+        data.TaskRoundsDef = 1;
     }
 
     public static bool WaitFor(Func<bool> condition, double seconds = 5)
