@@ -463,12 +463,12 @@ internal class UtilsFilesWork
 		foreach (var defaultFile in defaultFiles)
 			{
 			var item = CreateItemToSelection(defaultFile.Name, lang);
+			var exist = File.Exists(IOPath.Combine(localDir, defaultFile.Name));
+			// The existence flag is stored on the default item so the "only unused" bulk
+			// action can skip files already present.
+			defaultFile.Tag = exist;
 			if (item != null)
 				{
-				var exist = File.Exists(IOPath.Combine(localDir, defaultFile.Name));
-				// The existence flag is stored on the default item so the "only unused" bulk
-				// action can skip files already present.
-				defaultFile.Tag = exist;
 				item.Tag = defaultFile.Dir;
 				item.Background = exist ? colorLocal : colorDefFile;
 				item.ItemType = DataShowItemUni01.EnItemType.Item;
