@@ -1,4 +1,3 @@
-
 namespace GamesCube;
 public partial class PageSettings : ContentPage
 {
