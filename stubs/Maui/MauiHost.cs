@@ -250,37 +250,41 @@ namespace Stubs
             }
         }
 
-        /// <summary>Preferences kept as JSON in one file.</summary>
+        /// <summary>Preferences kept as JSON in one file: read once, written on each change.</summary>
         private sealed class HostPreferences(string file) : IPreferences
         {
-            private Dictionary<string, string> Load() =>
+            private readonly Dictionary<string, string> values =
                 File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new();
 
-            private void Save(Dictionary<string, string> values) => File.WriteAllText(file, JsonSerializer.Serialize(values));
+            private void Change(Action<Dictionary<string, string>> change)
+            {
+                lock (values)
+                {
+                    change(values);
+                    File.WriteAllText(file, JsonSerializer.Serialize(values));
+                }
+            }
 
             private static string Key(string key, string sharedName) => sharedName == null ? key : sharedName + "/" + key;
 
-            public bool ContainsKey(string key, string sharedName = null) => Load().ContainsKey(Key(key, sharedName));
-
-            public void Remove(string key, string sharedName = null)
+            public bool ContainsKey(string key, string sharedName = null)
             {
-                var values = Load();
-                values.Remove(Key(key, sharedName));
-                Save(values);
+                lock (values) return values.ContainsKey(Key(key, sharedName));
             }
 
-            public void Clear(string sharedName = null) => Save(sharedName == null ? new() : Load().Where(v => !v.Key.StartsWith(sharedName + "/")).ToDictionary());
+            public void Remove(string key, string sharedName = null) => Change(v => v.Remove(Key(key, sharedName)));
 
-            public void Set<T>(string key, T value, string sharedName = null)
-            {
-                var values = Load();
-                values[Key(key, sharedName)] = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-                Save(values);
-            }
+            public void Clear(string sharedName = null) =>
+                Change(v => { foreach (var k in v.Keys.Where(k => sharedName == null || k.StartsWith(sharedName + "/")).ToList()) v.Remove(k); });
+
+            public void Set<T>(string key, T value, string sharedName = null) =>
+                Change(v => v[Key(key, sharedName)] = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
 
             public T Get<T>(string key, T defaultValue, string sharedName = null)
             {
-                if (!Load().TryGetValue(Key(key, sharedName), out var text)) return defaultValue;
+                string text;
+                lock (values)
+                    if (!values.TryGetValue(Key(key, sharedName), out text)) return defaultValue;
                 try { return (T)Convert.ChangeType(text, typeof(T), System.Globalization.CultureInfo.InvariantCulture); }
                 catch { return defaultValue; }
             }

@@ -58,9 +58,9 @@ namespace Stubs
         public static Element Find(string name)
         {
             var page = TopPage;
-            var views = Views(page).ToList();
             var field = page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
             if (field?.GetValue(page) is Element byField) return byField;
+            var views = Views(page).ToList();
             return views.FirstOrDefault(v => v.ClassId == name)
                 ?? views.FirstOrDefault(v => TextOf(v) == name)
                 ?? views.FirstOrDefault(v => TextOf(v)?.StartsWith(name, StringComparison.OrdinalIgnoreCase) == true)
