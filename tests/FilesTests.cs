@@ -86,7 +86,7 @@ public class FilesTests
         TestApp.Tap("Výchozí");
         Assert.Contains("[Soubor ZIP - balik] (již použito)", TestApp.Show());
         TestApp.Tap("[Použít pouze");
-        Assert.True(TestApp.Printed("[alert] Výchozí data: Použitých dat / souborů: 1"));
+        Assert.True(TestApp.WaitFor(() => TestApp.Printed("[alert] Výchozí data: Použitých dat / souborů: 1")));
         Assert.True(File.Exists(Path.Combine(Tasks, "53 ColorfulShapes [Pub=FendaLor][Ver=V01.00.000][Lng=EN].zip")));
 
         // Zip-Out unpacks the package's folder; Zip-In packs a folder again.

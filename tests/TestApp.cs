@@ -18,6 +18,8 @@ internal static class TestApp
     /// <summary>A start of the app; statics the app keeps between starts of one process are reset.</summary>
     public static void Start(string dataDir = null)
     {
+        // What the last start still has under way ends before its statics are reset.
+        MauiHost.Settle();
         if (MauiHost.Window != null) MauiHost.Invoke(() => AppDataConsts.State = AppDataConsts.EnState.None);
         AppDataConsts.AppInitState = AppDataConsts.EnAppInitState.Start;
         GlobalSetup.Data = new GlobalSetupData();
@@ -40,6 +42,9 @@ internal static class TestApp
         settings?.Invoke(GlobalSetup.Data);
         Tap("Intro");
         Answer(true);
+        // The copies are awaited file I/O: the UI thread can be idle before the list loads.
+        Assert.True(WaitFor(() => Utils.UtilsTaskIntro.IsIntros), "the default games load");
+        MauiHost.Settle();
     }
 
     public static void Tap(string name)
