@@ -23,6 +23,14 @@ public class GameTests
         Assert.True(TestApp.Spoken("Hra byla dokončena."));
     }
 
+    /// <summary>The player lays the cube down, then turns the side up and holds it.</summary>
+    private static void TurnUp(string side)
+    {
+        SimulatedCube.SetFace("FLAT");
+        Assert.True(TestApp.WaitFor(() => TasksMain.taskState == TasksMain.EnTaskState.TurnRun));
+        SimulatedCube.SetFace(side);
+    }
+
     [Fact]
     public void FindIsAnsweredByTurningTheCubeOverBluetoothLe()
     {
@@ -49,11 +57,7 @@ public class GameTests
     [Fact]
     public void SequenceRunsOverClassicBluetoothWithTheTextProtocol()
     {
-        TestApp.StartWithGames(d =>
-        {
-            TestApp.Cube(d, CommunMain.EnCmnType.BlueToothCls, GlobalConsts.EnCmnProtType.TextTypeA);
-            d.DebugSimulYesNo = true;
-        });
+        TestApp.StartWithGames(d => TestApp.Cube(d, CommunMain.EnCmnType.BlueToothCls, GlobalConsts.EnCmnProtType.TextTypeA));
         OpenGame(1);
         TestApp.Tap("Start");
         Assert.True(TestApp.WaitFor(() => TestApp.Spoken("Nová posloupnost")));
@@ -61,19 +65,15 @@ public class GameTests
         Assert.True(TestApp.WaitFor(() => TasksMain.taskState != TasksMain.EnTaskState.None && TestApp.Show().Contains("img_ask.png")));
         Assert.True(TestApp.WaitFor(() => GlobalCommun.accelZ == 1.0), "StrA measurements arrive over the RFCOMM stream");
 
-        TestApp.Tap("Yes");
-        Assert.True(TestApp.WaitFor(() => TestApp.Spoken("Správně, ")));
-        AssertFinished("Kol: 1 / Pokusů: 1", "Správně: 0 / Špatně: 0", "-%");
+        TurnUp(GameTasks.tileTarget.IdentSide);
+        Assert.True(TestApp.WaitFor(() => TestApp.Spoken("Správně, "), 6));
+        AssertFinished("Kol: 1 / Pokusů: 1", "Správně: 1 / Špatně: 0", "100%");
     }
 
     [Fact]
     public void MathematicsRunsOverBluetoothLeTypeABlocks()
     {
-        TestApp.StartWithGames(d =>
-        {
-            TestApp.Cube(d, CommunMain.EnCmnType.BlueToothLe, GlobalConsts.EnCmnProtType.NumberAndAccelValuesTypeA);
-            d.DebugSimulYesNo = true;
-        });
+        TestApp.StartWithGames(d => TestApp.Cube(d, CommunMain.EnCmnType.BlueToothLe, GlobalConsts.EnCmnProtType.NumberAndAccelValuesTypeA));
         SimulatedCube.SetTilt(0.0, -0.5, 0.8);
         OpenGame(2);
         TestApp.Tap("Start");
@@ -81,8 +81,10 @@ public class GameTests
         Assert.Matches("^Kolik je \\S+ (plus|minus) \\S+\\?$", MauiHost.Spoken.Last(s => s.StartsWith("Kolik je")));
         Assert.True(TestApp.WaitFor(() => GlobalCommun.accelY == -0.496 && GlobalCommun.accelZ == 0.8), "Type-A blocks are decoded");
 
-        TestApp.Tap("Yes");
-        Assert.True(TestApp.WaitFor(() => TestApp.Spoken("Správně, výsledek je")));
+        // The game waits for the side with the result.
+        Assert.True(TestApp.WaitFor(() => TasksMain.taskState != TasksMain.EnTaskState.None));
+        TurnUp(GameTasks.tileTarget.IdentSide);
+        Assert.True(TestApp.WaitFor(() => TestApp.Spoken("Správně, výsledek je"), 6));
         AssertFinished("Kol: 1 / Pokusů: 1", "Správně: 1 / Špatně: 0", "100%");
     }
 

@@ -109,6 +109,7 @@ namespace AppThis.Tasks
                     if (tileSequence[tileSequencePos].IdentSide! == identSideAct!)
                     {
                         //------- Je ok ------
+                        TasksEval.CountOk++;
                         string sentence = typeAct!.Sentences["ANS-OK"].Next();
                         sentence = TasksUtils.ReplaceWordsTaskAB(taskAct!, sentence, tileSequence[tileSequencePos]);
                         await EvtaDor.Others.TextToSpeech.Speech(sentence);
@@ -130,6 +131,7 @@ namespace AppThis.Tasks
                     else
                     {
                         //---------- Je ERR -------
+                        TasksEval.CountErr++;
                         string sentence = typeAct!.Sentences["ANS-ERR"].Next();
 
                         sentence = TasksUtils.ReplaceWordsTaskAB(taskAct!, sentence, tileSequence[tileSequencePos]);
@@ -276,7 +278,7 @@ namespace AppThis.Tasks
 
                      // The new tile becomes the answer expected on the next turn.
                      tileTarget = tileTargetNew;
-
+                    TasksMain.taskState = TasksMain.EnTaskState.TurnReady;
 
                 }
 
