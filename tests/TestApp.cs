@@ -13,7 +13,21 @@ internal static class TestApp
 {
     public static string DataDir { get; private set; }
 
-    public static string NewDataDir() => Directory.CreateTempSubdirectory("gamescube-test-").FullName;
+    private static readonly List<string> dataDirs = [];
+
+    // The data folders the tests made go when the test run ends.
+    static TestApp() => AppDomain.CurrentDomain.ProcessExit += (_, _) =>
+    {
+        foreach (var dir in dataDirs)
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+    };
+
+    public static string NewDataDir()
+    {
+        var dir = Directory.CreateTempSubdirectory("gamescube-test-").FullName;
+        dataDirs.Add(dir);
+        return dir;
+    }
 
     /// <summary>A start of the app; statics the app keeps between starts of one process are reset.</summary>
     public static void Start(string dataDir = null)
