@@ -12,7 +12,7 @@ public class DataPageTests
     /// <summary>The last plotted X, Y, Z in g, on a 200 high graph (±1 g at the quarter lines).</summary>
     private static (double x, double y, double z) Last(GraphicsDrawable drawable)
     {
-        lock (drawable.pathFx)
+        lock (drawable.pathsLock)
             return ((drawable.pathFx.LastPoint.Y - 100) / 50, (drawable.pathFy.LastPoint.Y - 100) / 50, (drawable.pathFz.LastPoint.Y - 100) / 50);
     }
 

@@ -39,6 +39,19 @@ public class DeviceTests
     }
 
     [Fact]
+    public async Task AGameConnectsWhileADeviceScanRuns()
+    {
+        TestApp.StartWithGames(d => TestApp.Cube(d, CommunMain.EnCmnType.BlueToothLe, GlobalConsts.EnCmnProtType.BinaryTypeB));
+        var scan = BlueToothLeMain.Scan(2);
+        TestApp.Tap("ibTaskPicture");
+        TestApp.Tap("Start");
+        Assert.True(TestApp.WaitFor(() => TestApp.Spoken("Připojení bylo úspěšné.")));
+        await scan;
+        TestApp.Tap("iStop");
+        Assert.True(TestApp.WaitFor(() => TestApp.Spoken("Kostka odpojena!")));
+    }
+
+    [Fact]
     public async Task ScannedDevicesAreListedOnceAndNamedFromTheAdvert()
     {
         await BlueToothLeMain.Init();

@@ -80,6 +80,11 @@ public class FilesTests
         TestApp.Tap("Extra");
         TestApp.Answer(true);
         Assert.False(File.Exists(Path.Combine(Tasks, "Extra [Lng=CZ].zip")));
+        File.WriteAllText(Path.Combine(Tasks, "notes.txt"), "text");
+        TestApp.Tap("Vymazat");
+        TestApp.Tap("notes");
+        TestApp.Answer(true);
+        Assert.False(File.Exists(Path.Combine(Tasks, "notes.txt")));
 
         // Default: the used package is marked; the bulk entry copies only what is missing.
         File.Delete(Path.Combine(Tasks, "53 ColorfulShapes [Pub=FendaLor][Ver=V01.00.000][Lng=EN].zip"));
@@ -93,10 +98,17 @@ public class FilesTests
         TestApp.Tap("Zip-Out");
         TestApp.Tap("03 BarevneTvary");
         Assert.True(Directory.Exists(Path.Combine(Tasks, Path.GetFileNameWithoutExtension(CzZip))));
+        TestApp.Tap("Zip-In");
+        TestApp.Tap("03 BarevneTvary");
+        Assert.True(TestApp.Printed("[alert] !!! Exception !!!: Chyba při zabalení dat / souborů!"));
         File.Delete(Path.Combine(Tasks, CzZip));
         TestApp.Tap("Zip-In");
         TestApp.Tap("03 BarevneTvary");
         Assert.True(File.Exists(Path.Combine(Tasks, CzZip)));
+        TestApp.Tap("Zip-Out");
+        TestApp.Tap("03 BarevneTvary");
+        Assert.True(TestApp.Printed("[alert] !!! Exception !!!: Chyba při rozbalení dat / souborů!"));
+        Assert.False(TestApp.Printed("[error]"));
 
         TestApp.Tap("Adresář");
         Assert.True(TestApp.Printed("[launcher] file://" + Tasks));

@@ -54,6 +54,18 @@ public class StartTests
     }
 
     [Fact]
+    public void AGameWithoutVariantsIsShownWithNoneToPick()
+    {
+        TestApp.Start();
+        var game = Path.Combine(TestApp.DataDir, "appdata", "tasks", "00 Moje");
+        Directory.CreateDirectory(game);
+        File.WriteAllLines(Path.Combine(game, "IntroInfo.txt"), ["#LANG=CZ", "#NAME=Moje"]);
+        TestApp.Tap("Intro");
+        Assert.Contains("Hry s Kostkout - Moje [ Hra 1 z 1 ]", TestApp.Show());
+        Assert.False(TestApp.Printed("[error]"));
+    }
+
+    [Fact]
     public void IntroLinkOpensTheProjectsPage()
     {
         TestApp.Start();

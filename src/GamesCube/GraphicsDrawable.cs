@@ -9,6 +9,7 @@ public class GraphicsDrawable : IDrawable
     public PathF pathFx = new();
     public PathF pathFy = new();
     public PathF pathFz = new();
+    public readonly object pathsLock = new();
 
     public void Draw(ICanvas canvas, RectF dirtyRect)
     {
@@ -32,7 +33,7 @@ public class GraphicsDrawable : IDrawable
         canvas.StrokeSize = 2;
 
         // AddValue takes this lock so the paths do not change mid-draw.
-        lock (pathFx)
+        lock (pathsLock)
         {
             canvas.StrokeColor = Colors.Green;
             canvas.DrawPath(pathFx);
@@ -45,7 +46,7 @@ public class GraphicsDrawable : IDrawable
         // Once wider than the view, all three traces restart at x = 0.
         if (pathFx.Count > dirtyRect.Width)
         {
-            lock (pathFx)
+            lock (pathsLock)
             {
                 pathFx = new PathF();
                 pathFy = new PathF();
@@ -56,7 +57,7 @@ public class GraphicsDrawable : IDrawable
 
     public void AddValue(float valX, float valY, float valZ)
     {
-        lock (pathFx)
+        lock (pathsLock)
         {
             // One x unit per sample. With height 200, 1 maps to 150 and -1 to 50, the dashed
             // quarter lines.

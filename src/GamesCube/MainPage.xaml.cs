@@ -196,8 +196,8 @@ public partial class MainPage : ContentPage
 
             cvVariants.ItemsSource = null;
             cvVariants.SelectedItem = null;
-            cvVariants.ItemsSource = intro.Types!.ToArray();
-            if (intro.Types != null)
+            cvVariants.ItemsSource = intro.Types?.ToArray();
+            if (intro.Types != null && intro.Types.Length > 0)
             {
                 cvVariants.SelectedItem = intro.Types![0];
             }

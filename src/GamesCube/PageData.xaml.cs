@@ -132,11 +132,13 @@ public partial class PageData : ContentPage
 
     /// <summary>
     /// Decodes one packet into four X/Y/Z samples and plots each one. Values start at byte 2, and
-    /// each sample pair uses 9 bytes, so the packet must hold at least 20 bytes. Unlike
-    /// OnDataToTask, it never checks dataStop.
+    /// each sample pair uses 9 bytes, so the packet must hold at least 20 bytes. Like
+    /// OnDataToTask, it drops the packet while a finger is on the graph.
     /// </summary>
     private void OnDataBloc(byte[] paket)
     {
+        if (dataStop) return;
+
         byte pos = 2;
 
         // Layout is an 11-bit magnitude with a separate sign bit. Low byte plus the low 3 bits of

@@ -134,7 +134,7 @@ internal class UtilsFilesWork
 					}
 				else
 					{
-					if (delDone != null) delDone(EnDoneSelect.Failed, null);
+					if (delDone != null) delDone(data.ItemSelected == null ? EnDoneSelect.Failed : EnDoneSelect.Cancel, null);
 					}
 				// Cleared so the handler runs once, even if the dialog raises the change again.
 				data.OnChanged = null;
@@ -382,13 +382,12 @@ internal class UtilsFilesWork
 						if (await Application.Current.MainPage.DisplayAlert($"!!! Odstranění dat / souborů !!!", $"Skutečně odstranit data / soubor '{((DataShowItemUni01)data.ItemSelected).Name}'", "Ano", "Ne"))
 							{
 							var nameFull = IOPath.Combine(localDir, (string)((DataShowItemUni01)data.ItemSelected).Value);
-							// Names ending in ".zip" are removed as files, all others as folders,
-							// matching how entries are described in CreateItemToSelection.
-							if (!nameFull.EndsWith(".zip") && Directory.Exists(nameFull))
+							// A folder is removed with its contents, any other entry as a file.
+							if (Directory.Exists(nameFull))
 								{
 								Directory.Delete(nameFull, true);
 								}
-							if (nameFull.EndsWith(".zip") && File.Exists(nameFull))
+							if (File.Exists(nameFull))
 								{
 								File.Delete(nameFull);
 								}
@@ -427,23 +426,30 @@ internal class UtilsFilesWork
 					{
 					return;
 					}
-				if (!zipIn)
+				try
 					{
-					// Archives are unpacked straight into the data folder; the call throws if any
-					// entry already exists there.
-					System.IO.Compression.ZipFile.ExtractToDirectory(
-						IOPath.Combine(localDir, (string)((DataShowItemUni01)data.ItemSelected).Value),
-						IOPath.Combine(localDir));
+					if (!zipIn)
+						{
+						// Archives are unpacked straight into the data folder; the call throws if
+						// any entry already exists there, which is reported below.
+						System.IO.Compression.ZipFile.ExtractToDirectory(
+							IOPath.Combine(localDir, (string)((DataShowItemUni01)data.ItemSelected).Value),
+							IOPath.Combine(localDir));
+						}
+					else
+						{
+						// The last argument keeps the folder itself as the top entry, so unpacking
+						// later recreates "name/..." rather than spilling its contents.
+						System.IO.Compression.ZipFile.CreateFromDirectory(
+							IOPath.Combine(localDir, (string)((DataShowItemUni01)data.ItemSelected).Value),
+							IOPath.Combine(localDir, (string)((DataShowItemUni01)data.ItemSelected).Value) + ".zip",
+							System.IO.Compression.CompressionLevel.Optimal,
+							true);
+						}
 					}
-				else
+				catch (Exception ex)
 					{
-					// The last argument keeps the folder itself as the top entry, so unpacking
-					// later recreates "name/..." rather than spilling its contents.
-					System.IO.Compression.ZipFile.CreateFromDirectory(
-						IOPath.Combine(localDir, (string)((DataShowItemUni01)data.ItemSelected).Value),
-						IOPath.Combine(localDir, (string)((DataShowItemUni01)data.ItemSelected).Value) + ".zip",
-						System.IO.Compression.CompressionLevel.Optimal,
-						true);
+					await Application.Current.MainPage.DisplayAlert($"!!! Exception !!!", (!zipIn ? "Chyba při rozbalení dat / souborů!" : "Chyba při zabalení dat / souborů!") + $"\n{ex.Message}", "OK");
 					}
 				}
 			};
@@ -514,10 +520,11 @@ internal class UtilsFilesWork
 						{
 						if ((bool)((DataShowItemUni01)data.ItemSelected).Value || !(bool)defaultFile.Tag)
 							{
-							await FileInternalToExternal(defaultFile.Dir, defaultFile.Name, localDir, defaultFile.Name);
-							// Counts attempted copies; the result of FileInternalToExternal is not
-							// checked, so failures are counted too.
-							count++;
+							// Only copies that succeeded are counted.
+							if (await FileInternalToExternal(defaultFile.Dir, defaultFile.Name, localDir, defaultFile.Name))
+								{
+								count++;
+								}
 							}
 						}
 					await Application.Current.MainPage.DisplayAlert($"Výchozí data", $"Použitých dat / souborů: {count}", "OK");
@@ -527,9 +534,9 @@ internal class UtilsFilesWork
 					if (data.ItemSelected != null)
 						{
 						var fileName = (string)((DataShowItemUni01)data.ItemSelected).Value;
-						await FileInternalToExternal((string)((DataShowItemUni01)data.ItemSelected).Tag, fileName, localDir, fileName);
-						await Application.Current.MainPage.DisplayAlert($"Výchozí data", $"Použitá data / soubor\n'{((DataShowItemUni01)data.ItemSelected).Name}", "OK");
-						if (delDone != null) delDone(EnDoneSelect.OK, fileName);
+						var done = await FileInternalToExternal((string)((DataShowItemUni01)data.ItemSelected).Tag, fileName, localDir, fileName);
+						await Application.Current.MainPage.DisplayAlert($"Výchozí data", $"{(done ? "Použitá" : "Nepovedlo se použít")} data / soubor\n'{((DataShowItemUni01)data.ItemSelected).Name}", "OK");
+						if (delDone != null) delDone(done ? EnDoneSelect.OK : EnDoneSelect.Failed, fileName);
 						}
 					}
 				}

@@ -44,7 +44,7 @@ internal class UtilsTaskIntro
 			try
 				{
 				// Each entry is opened as a data target; one that cannot be opened or read is
-				// skipped, and any exception also just skips it.
+				// skipped and closed, and any exception also just skips it.
 				if (!UtilsFilesData.TargetOpen(dirTasksBase, dir))
 					{
 					continue;
@@ -53,6 +53,7 @@ internal class UtilsTaskIntro
 				var introLines = UtilsFilesData.TargetReadTxtLines("IntroInfo.txt");
 				if (introLines == null || introLines.Length == 0)
 					{
+					UtilsFilesData.TargetClose();
 					continue;
 					}
 
@@ -100,6 +101,7 @@ internal class UtilsTaskIntro
 				}
 			catch
 				{
+				UtilsFilesData.TargetClose();
 				}
 			}
 		}

@@ -59,7 +59,6 @@ namespace Windows.Devices.Bluetooth
 
         public BluetoothConnectionStatus ConnectionStatus { get; private set; } = BluetoothConnectionStatus.Disconnected;
         public event TypedEventHandler<BluetoothLEDevice, object> ConnectionStatusChanged;
-        public IReadOnlyList<GattDeviceService> GattServices => link.Services;
 
         public static Task<BluetoothLEDevice> FromBluetoothAddressAsync(ulong bluetoothAddress)
         {
@@ -157,11 +156,13 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
     public class GattDeviceServicesResult
     {
+        public GattCommunicationStatus Status { get; internal set; } = GattCommunicationStatus.Success;
         public IReadOnlyList<GattDeviceService> Services { get; internal set; }
     }
 
     public class GattCharacteristicsResult
     {
+        public GattCommunicationStatus Status { get; internal set; } = GattCommunicationStatus.Success;
         public IReadOnlyList<GattCharacteristic> Characteristics { get; internal set; }
     }
 
@@ -196,8 +197,6 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
 
         public Task<GattCharacteristicsResult> GetCharacteristicsAsync(BluetoothCacheMode cacheMode) =>
             Task.FromResult(new GattCharacteristicsResult { Characteristics = Characteristics });
-
-        public IReadOnlyList<GattCharacteristic> GetAllCharacteristics() => Characteristics;
 
         public void Dispose() { }
     }

@@ -160,9 +160,8 @@ namespace AppThis.Global
 			// Test - Connected
 			if (done == CommunConsts.EnDone.Ok)
 			{
-				// Thread.Sleep blocks the calling thread (the UI thread when called from a page)
-				// for one second before the start command is sent.
-				Thread.Sleep(1000);
+				// A one-second pause before the start command is sent.
+				await Task.Delay(1000);
 
 				// Connect - Cube - start
 				switch (GlobalSetup.Data.ExtDevProt)

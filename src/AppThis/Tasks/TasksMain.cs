@@ -28,7 +28,11 @@ namespace AppThis.Tasks
                 // task.
                 if (!UtilsFilesData.TargetOpen(dirTasksBase, intro.FileName!)) return;
                 string[]? lines = UtilsFilesData.TargetReadTxtLines("TaskMain.txt");
-                if (lines == null || lines.Length == 0) return;
+                if (lines == null || lines.Length == 0)
+                {
+                    UtilsFilesData.TargetClose();
+                    return;
+                }
 
                 ItemTask itemTask = new();
                 ItemType? itemType = null;
@@ -92,6 +96,7 @@ namespace AppThis.Tasks
             }
             catch
             {
+                UtilsFilesData.TargetClose();
                 return;
             }
         }
@@ -294,7 +299,8 @@ namespace AppThis.Tasks
                         taskState = EnTaskState.None;
                         // The report is handed to the main thread so the handler can update the
                         // UI.
-                        posDetected = posActual;
+                        // The side that was held is reported, even if the cube has moved since.
+                        posDetected = posActualLast;
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
                             if (OnPositionReady != null) OnPositionReady(posDetected.ToString());

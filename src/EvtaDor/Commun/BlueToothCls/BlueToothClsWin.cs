@@ -81,6 +81,8 @@ namespace EvtaDor.Commun.BlueToothCls
 
         public static async Task<(CommunConsts.EnDone done, string messOnError)> ConnectAsSerPort(CmnDevInfo cmnDevInfo)
         {
+            // A link from an earlier Connect is released first.
+            DisConnect();
             try
             {
                 // PlatfSpecValue must be a DeviceInformation, like those set by GetPairedDevices;
@@ -119,6 +121,8 @@ namespace EvtaDor.Commun.BlueToothCls
             }
             catch (Exception e)
             {
+                // What this attempt opened is released.
+                DisConnect();
                 return (CommunConsts.EnDone.Exception, "[Exp] " + e.ToString());
             }
         }

@@ -110,10 +110,19 @@ namespace EvtaDor.Commun.BlueToothLe
             // and shows no lost-connection alert.
             forceDisconnect = true;
             done = BlueToothLeWin.Disconnect();
+            if (done != CommunConsts.EnDone.Ok)
+            {
+                forceDisconnect = false;
+                signalDisConnectYes = null;
+                return (done, null);
+            }
 
             // No Disconnected event within 30 seconds returns ErrTimtOut.
             bool ready = await signalDisConnectYes.WaitAsync(TimeSpan.FromSeconds(30));
             signalDisConnectYes = null;
+            // Cleared here too, so a disconnect that raised no event does not hide the next lost
+            // connection.
+            forceDisconnect = false;
 
             done = ready ? CommunConsts.EnDone.Ok : CommunConsts.EnDone.ErrTimtOut;
             return (done, null);

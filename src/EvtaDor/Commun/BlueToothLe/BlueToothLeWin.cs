@@ -140,7 +140,8 @@ internal class BlueToothLeWin
             i--;
         }
 
-        watcher.Stop();
+        // Connect may have stopped and dropped the watcher meanwhile.
+        watcher?.Stop();
         // The watcher is dropped after each scan so the next Scan builds a new one, with a single
         // Received handler attached to it.
         watcher = null; // to support multi-scan
@@ -181,8 +182,8 @@ internal class BlueToothLeWin
             return (code, msgInit);
         }
 
-        // Scanning is stopped before connecting, and any running Scan loop keeps counting on its
-        // own copy of the watcher.
+        // Scanning is stopped before connecting; a running Scan loop keeps counting and then finds
+        // no watcher to stop.
         if (watcher != null)
         {
             watcher.Stop();
@@ -190,6 +191,13 @@ internal class BlueToothLeWin
         }
 
         BlueToothLeMain.State = BLEConsts.EnState.Connecting;
+
+        // A device from an earlier Connect is released first.
+        if (btLeDevice != null)
+        {
+            btLeDevice.ConnectionStatusChanged -= OnConnectionStatusChanged;
+            btLeDevice.Dispose();
+        }
 
         // The address must be a hex string. A value that is not valid hex throws here, because
         // this call is outside any try block.
@@ -205,10 +213,14 @@ internal class BlueToothLeWin
         //Get List of services and into View.When connected.
         //Cache mode to get data
         var resultServs = await btLeDevice.GetGattServicesAsync(BluetoothCacheMode.Uncached);
+        if (resultServs.Status != GattCommunicationStatus.Success)
+        {
+            return (CommunConsts.EnDone.OsErr, "Services discovery failed!");
+        }
 
         // Only services listed in ExtDevServsCharsBLE are bound. Guid.ToString gives lowercase
         // hyphenated text, so guidStr entries must use that form to match.
-        foreach (var service in btLeDevice.GattServices)
+        foreach (var service in resultServs.Services)
         {
             var guidStr = service.Uuid.ToString();
 
@@ -221,8 +233,12 @@ internal class BlueToothLeWin
             servExt.bleService = service;
 
             GattCharacteristicsResult resultChars = await service.GetCharacteristicsAsync(BluetoothCacheMode.Uncached);
+            if (resultChars.Status != GattCommunicationStatus.Success)
+            {
+                return (CommunConsts.EnDone.OsErr, "Characteristics discovery failed!");
+            }
 
-            foreach(var bleChar in service.GetAllCharacteristics())
+            foreach(var bleChar in resultChars.Characteristics)
             {
                 var charactUuid = bleChar.Uuid.ToString();
 
@@ -281,7 +297,10 @@ internal class BlueToothLeWin
 
         // This is reported once discovery finishes, separately from the Connected state raised by
         // the connection status event.
-        BlueToothLeMain.OnDeviceState(BLEConsts.EnState.ServsCharsDiscovered);
+        if (BlueToothLeMain.OnDeviceState != null)
+        {
+            BlueToothLeMain.OnDeviceState(BLEConsts.EnState.ServsCharsDiscovered);
+        }
 
         retVal = (CommunConsts.EnDone.Ok, null);
 
@@ -367,6 +386,11 @@ internal class BlueToothLeWin
             {
                 ((GattDeviceService)service.bleService).Dispose();
                 service.bleService = null;
+            }
+            // Its characteristics go with it, so a later read or write finds none.
+            foreach (var charExt in service.chars)
+            {
+                charExt.bleChar = null;
             }
         }
 
@@ -454,6 +478,10 @@ internal class BlueToothLeWin
 
             // The read uses Uncached, so the value comes from the device, not the system cache.
             var readResult = await ((GattCharacteristic)charExt.bleChar).ReadValueAsync(Windows.Devices.Bluetooth.BluetoothCacheMode.Uncached);
+            if (readResult.Status != GattCommunicationStatus.Success)
+            {
+                return null;
+            }
 
             var data = readResult.Value.ToArray();
             // An empty value is returned as null, the same as when nothing is found.
