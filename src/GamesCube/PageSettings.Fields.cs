@@ -26,7 +26,7 @@ public partial class PageSettings : ContentPage
     private Button bAppSizeSet;
     private ImageButton ibBack;
 
-    private sealed partial class gr
+    private sealed partial class UrlRowTemplate
     {
         internal PageSettings root = null!;
     }

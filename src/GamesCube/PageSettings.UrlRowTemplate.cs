@@ -2,7 +2,7 @@ namespace GamesCube;
 
 public partial class PageSettings
 {
-    private sealed partial class gr
+    private sealed partial class UrlRowTemplate
     {
         /// <summary>
         /// Builds a fresh ViewCell with its own controls on every call, so no control is shared

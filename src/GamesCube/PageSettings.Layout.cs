@@ -410,7 +410,7 @@ namespace GamesCube
             lvUrls.Margin = new Thickness(5d, 5d, 10d, 5d);
             lvUrls.HorizontalOptions = LayoutOptions.FillAndExpand;
             lvUrls.SetBinding(ListView.ItemsSourceProperty, new Binding("AppDataUrls.Urls"));
-            lvUrls.ItemTemplate = new DataTemplate(new gr { root = this }.LoadDataTemplate);
+            lvUrls.ItemTemplate = new DataTemplate(new UrlRowTemplate { root = this }.LoadDataTemplate);
             slLvUrlsStackContainer.Children.Add(lvUrls);
             frameUrls.Content = slLvUrlsStackContainer;
             slDataBlocks.Children.Add(frameUrls);
