@@ -83,19 +83,19 @@ public partial class MainPage : ContentPage
             {
                 // An empty tasks folder leads to an offer to copy the default files. If the user
                 // declines, Load still runs and the no-data screen follows.
-                if (Directory.GetFileSystemEntries(Path.Combine(GlobalStatic.dirAppDataBase, "tasks")).Length == 0)
+                if (Directory.GetFileSystemEntries(Path.Combine(GlobalStatic.dirAppDataBase, GlobalConsts.subDirTasks)).Length == 0)
                 {
                     if (await Application.Current!.MainPage!.DisplayAlert("!!! Chyba dat aplikace !!!", "V aplikaci nejsou žádná data. Použít všechna výchozí data?", "Ano", "Ne"))
                     {
                         foreach (DefaultItem di in GlobalConsts.defaultFiles)
                         {
-                            await UtilsFilesWork.FileInternalToExternal(di.Dir!, di.Name!, Path.Combine(GlobalStatic.dirAppDataBase, "tasks"), di.Name!);
+                            await UtilsFilesWork.FileInternalToExternal(di.Dir!, di.Name!, Path.Combine(GlobalStatic.dirAppDataBase, GlobalConsts.subDirTasks), di.Name!);
                         }
                     }
                 }
                 // With AppLangOnlyData set, only data in the app language is loaded. Otherwise
                 // null is passed.
-                UtilsTaskIntro.Load(Path.Combine(GlobalStatic.dirAppDataBase, "tasks"), GlobalSetup.Data.AppLangOnlyData ? GlobalSetup.Data.AppLang!.ToString() : null);
+                UtilsTaskIntro.Load(Path.Combine(GlobalStatic.dirAppDataBase, GlobalConsts.subDirTasks), GlobalSetup.Data.AppLangOnlyData ? GlobalSetup.Data.AppLang!.ToString() : null);
                 await ShowGameInfo(UtilsTaskIntro.EnIntroAction.First);
             }
             else

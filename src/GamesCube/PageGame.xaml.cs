@@ -74,7 +74,7 @@ public partial class PageGame : ContentPage
 
         (var intro, var i1, var i2) = UtilsTaskIntro.GetIntro(UtilsTaskIntro.EnIntroAction.Select, null);
 
-        Tasks.TasksMain.LoadTask(Path.Combine(Global.GlobalStatic.dirAppDataBase, "tasks"), intro);
+        Tasks.TasksMain.LoadTask(Path.Combine(Global.GlobalStatic.dirAppDataBase, Global.GlobalConsts.subDirTasks), intro);
 
         Tasks.GameTasks.taskAct = Tasks.TasksMain.task;
         // The type is looked up by the name picked on the intro screen. The same name drives the

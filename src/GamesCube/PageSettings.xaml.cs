@@ -181,7 +181,7 @@ public partial class PageSettings : ContentPage
 		// when AppLangOnlyData is set.
 		await Utils.UtilsFilesWork.Main (action, null,
 			action == Utils.UtilsFilesWork.EnAction.Download ? AppThis.Global.GlobalSetup.Data.AppDataUrls.Urls.Where (item => item.Enable).ToArray () : null,
-			Path.Combine ("gamescube", "tasks", "VERX"), Path.Combine (AppThis.Global.GlobalStatic.dirAppDataBase, "tasks"),
+			Path.Combine (AppThis.Global.GlobalConsts.dirAppName, AppThis.Global.GlobalConsts.subDirTasks, "VERX"), Path.Combine (AppThis.Global.GlobalStatic.dirAppDataBase, AppThis.Global.GlobalConsts.subDirTasks),
 			Utils.UtilsFilesWork.EnSelectType.Many, !AppThis.Global.GlobalSetup.Data.AppLangOnlyData ? null: AppThis.Global.GlobalSetup.Data.AppLang.ToString (),
 		AppThis.Global.GlobalConsts.defaultFiles, null);
 	}

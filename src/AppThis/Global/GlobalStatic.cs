@@ -20,7 +20,7 @@ class GlobalStatic
             Directory.CreateDirectory(dirAppDataBase);
         }
 
-        string dirAppTasks = Path.Combine(dirAppDataBase, "tasks");
+        string dirAppTasks = Path.Combine(dirAppDataBase, GlobalConsts.subDirTasks);
 
         if (!Path.Exists(dirAppTasks))
         {

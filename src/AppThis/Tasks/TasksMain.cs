@@ -11,8 +11,8 @@ namespace AppThis.Tasks
     internal class TasksMain
     {
         /// <summary>
-        /// Acceleration magnitude, in units of g, above which one axis counts as pointing up; the
-        /// negative tests below use the same 0.7 written out.
+        /// Acceleration magnitude, in units of g, above which one axis counts as pointing up or
+        /// down.
         /// </summary>
         private const double prahOtoceni = 0.7;
         public static ItemTask? task = null;
@@ -110,7 +110,7 @@ namespace AppThis.Tasks
             // The round count is recorded before the first step runs.
             TasksEval.CountRaunds = GameTasks.roundCountTotal;
             TasksConsts.EnStepDone enStepDone = TasksConsts.EnStepDone.None;
-            if (!UtilsFilesData.TargetOpen(Path.Combine(GlobalStatic.dirAppDataBase, "tasks"), UtilsTaskIntro.IntroData.FileName!))
+            if (!UtilsFilesData.TargetOpen(Path.Combine(GlobalStatic.dirAppDataBase, GlobalConsts.subDirTasks), UtilsTaskIntro.IntroData.FileName!))
             {
                 return TasksConsts.EnStepDone.Error;
             }
@@ -207,11 +207,11 @@ namespace AppThis.Tasks
             if (Math.Max(Math.Abs(GlobalCommun.accelX), Math.Max(Math.Abs(GlobalCommun.accelY), Math.Abs(GlobalCommun.accelZ))) > prahOtoceni)
             {
                 if (GlobalCommun.accelX > prahOtoceni) posActual = EnCubePos.RIGHT;
-                else if (GlobalCommun.accelX < -0.7) posActual = EnCubePos.LEFT;
+                else if (GlobalCommun.accelX < -prahOtoceni) posActual = EnCubePos.LEFT;
                 else if (GlobalCommun.accelY > prahOtoceni) posActual = EnCubePos.BACK;
-                else if (GlobalCommun.accelY < -0.7) posActual = EnCubePos.FRONT;
+                else if (GlobalCommun.accelY < -prahOtoceni) posActual = EnCubePos.FRONT;
                 else if (GlobalCommun.accelZ > prahOtoceni) posActual = EnCubePos.TOP;
-                else if (GlobalCommun.accelZ < -0.7) posActual = EnCubePos.BOTTOM;
+                else if (GlobalCommun.accelZ < -prahOtoceni) posActual = EnCubePos.BOTTOM;
             }
 
 
