@@ -20,10 +20,8 @@ public partial class PageSettings : ContentPage
 		fOthers.IsVisible = EvtaDor.XPlatform.PlatformUtils.SystemTypeAsString == EvtaDor.XPlatform.PlatformUtils.EnPlatformStr.Windows;
 		lAppSizeSet.Text = AppThis.Global.GlobalSetup.Data.AppSize.ToString();
 
-		// Both calls pass a null sender, so the handler returns without an alert; this runs no
+		// The call passes a null sender, so the handler returns without an alert; this runs no
 		// check and shows nothing.
-		ExtDevCmnOnValueChanged(null, null);
-		// Same call as the line before with null arguments; it has no effect on the screen.
 		ExtDevCmnOnValueChanged(null, null);
 		// The first pass speaks the page name, loads the back image, builds the tab headers and
 		// fills the info blocks. Later appearances skip all of this so tabs and info blocks are
@@ -84,9 +82,9 @@ public partial class PageSettings : ContentPage
 
 	private async void ExtDevCmnOnValueChanged (object? sender, EventArgs? e)
 	{
-		// A null sender comes from the calls in OnAppearing; the alert appears only for a real
+		// A null sender comes from the call in OnAppearing; the alert appears only for a real
 		// picker change.
-		if (sender is not null && sender != null && ((EvtaDor.Controls.CtrlInCVPicker)sender).Value != null)
+		if (sender is not null && ((EvtaDor.Controls.CtrlInCVPicker)sender).Value != null)
 			await DisplayAlert ("Změna komunikace", "Po změně typu komunikace je lepší vrátit se na hlavní stránku (pro uložení nastavení), aplikaci ukončit a opět spustit!", "Ano");
 	}
 

@@ -55,7 +55,7 @@ namespace AppThis.Tasks
                         tile.IdentPic = split1[0];
                         // The side is the part of the picture ident before the first space, so
                         // several pictures can share one side.
-                        tile.IdentSide = TasksUtils.GetTitleIdentBase(split1[0]);
+                        tile.IdentSide = TasksUtils.GetTileIdentBase(split1[0]);
                         tile.Value = split1[1];
                         string[] split3 = split1[2].Split(",");
                         for (int i = 0; i < itemTask.WordsConst!.Length; i++)

@@ -10,7 +10,7 @@ namespace AppThis.Tasks
         /// <summary>
         /// Returns the text before the first space, or the whole ident if it has none.
         /// </summary>
-        public static string GetTitleIdentBase(string ident)
+        public static string GetTileIdentBase(string ident)
         {
             int pos = ident.IndexOf(" ");
             if (pos >= 0)

@@ -174,8 +174,6 @@ internal class BlueToothLeWin
     /// <returns></returns>
     public static async Task<(CommunConsts.EnDone done, string msg)> Connect(string address)
     {
-        (CommunConsts.EnDone done, string msg) retVal;
-
         var (code, msgInit) = await Init();
         if(code != CommunConsts.EnDone.Ok)
         {
@@ -302,9 +300,7 @@ internal class BlueToothLeWin
             BlueToothLeMain.OnDeviceState(BLEConsts.EnState.ServsCharsDiscovered);
         }
 
-        retVal = (CommunConsts.EnDone.Ok, null);
-
-        return retVal;
+        return (CommunConsts.EnDone.Ok, null);
     }
 
     /// <summary>
