@@ -1,6 +1,8 @@
 using System.Net;
 using System.Text;
 using AppThis.Global;
+using AppThis.Tasks;
+using EvtaDor.Commun;
 using EvtaDor.Setup;
 using Stubs;
 using Utils;
@@ -52,7 +54,14 @@ public class FilesTests
         {
             d.AppDataUrls.Urls.Clear();
             d.AppDataUrls.Add(true, "Local", url);
+            TestApp.Cube(d, CommunMain.EnCmnType.BlueToothLe, GlobalConsts.EnCmnProtType.BinaryTypeB);
         });
+        // A game started and stopped on the default package, which its default copies over below.
+        TestApp.Tap("ibTaskPicture");
+        TestApp.Tap("Start");
+        Assert.True(TestApp.WaitFor(() => GameTasks.tileTarget != null && TestApp.Spoken("Najdi ")));
+        TestApp.Tap("Stop");
+        TestApp.Tap("Back");
         TestApp.Tap("Set");
         TestApp.Tap("Data");
 
@@ -93,6 +102,9 @@ public class FilesTests
         TestApp.Tap("[Použít pouze");
         Assert.True(TestApp.WaitFor(() => TestApp.Printed("[alert] Výchozí data: Použitých dat / souborů: 1")));
         Assert.True(File.Exists(Path.Combine(Tasks, "53 ColorfulShapes [Pub=FendaLor][Ver=V01.00.000][Lng=EN].zip")));
+        TestApp.Tap("Výchozí");
+        TestApp.Tap("03 BarevneTvary");
+        Assert.True(TestApp.WaitFor(() => TestApp.Printed("[alert] Výchozí data: Použitá data / soubor")));
 
         // Zip-Out unpacks the package's folder; Zip-In packs a folder again.
         TestApp.Tap("Zip-Out");

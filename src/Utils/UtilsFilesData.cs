@@ -5,7 +5,7 @@ namespace Utils
 	/// <summary>
 	/// Reads files of one game package, a folder or a .zip in the tasks folder. Files are found by
 	/// name at its root or under its one top folder; the target stays open until the next
-	/// TargetOpen or TargetClose.
+	/// TargetOpen or TargetClose. A .zip is read into memory, so its file is not held.
 	/// </summary>
 	internal class UtilsFilesData
 		{
@@ -25,7 +25,7 @@ namespace Utils
 					}
 				else if (File.Exists(path) && path.EndsWith(".zip", StringComparison.OrdinalIgnoreCase))
 					{
-					targetZip = ZipFile.OpenRead(path);
+					targetZip = new ZipArchive(new MemoryStream(File.ReadAllBytes(path)));
 					}
 				else
 					{
