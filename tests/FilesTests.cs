@@ -59,7 +59,7 @@ public class FilesTests
         // A game started and stopped on the default package, which its default copies over below.
         TestApp.Tap("ibTaskPicture");
         TestApp.Tap("Start");
-        Assert.True(TestApp.WaitFor(() => GameTasks.tileTarget != null && TestApp.Spoken("Najdi ")));
+        Assert.True(TestApp.WaitFor(() => GameTasks.tileTarget != null && TestApp.Spoken("Najdi " + GameTasks.tileTarget.Words["BARVA"])));
         TestApp.Tap("Stop");
         TestApp.Tap("Back");
         TestApp.Tap("Set");
